@@ -10,7 +10,7 @@ using System;
 namespace PhoneLibrary
 {
     [BroadcastReceiver(Exported = false)]
-    [IntentFilter(new[] { EventLogMessage.MessageIntent })]
+    [Android.App.IntentFilter(new[] { Constants.NOTIFICATION_BROADCAST_MESSAGING_PRODUCER })]
     public class MessagingBroadcastReceiver : BroadcastReceiver
     {
         public static readonly string table = "LOGMESSAGE";
@@ -76,11 +76,11 @@ namespace PhoneLibrary
         {
             switch (intent.Action)
             {
-                case EventLogMessage.MessageIntent:
-                    string textToDisplay = intent.GetStringExtra(EventLogMessage.MessageText);
-                    int icontype = intent.GetIntExtra(EventLogMessage.MessageIcon, -1);
+                case Constants.NOTIFICATION_BROADCAST_MESSAGING_PRODUCER:
+                    string textToDisplay = intent.GetStringExtra(Constants.NOTIFICATION_BROADCAST_MESSAGING_TEXT);
+                    int icontype = intent.GetIntExtra(Constants.NOTIFICATION_BROADCAST_MESSAGING_ICON, -1);
 
-                    int erroType = intent.GetIntExtra(EventLogMessage.MessageError, -1);
+                    int erroType = intent.GetIntExtra(Constants.NOTIFICATION_BROADCAST_MESSAGING_ERROR, -1);
 
                     MainActivity.LogDebug( "SMS Receiver", textToDisplay);
                     if (icontype == iconSMS)
@@ -107,7 +107,7 @@ namespace PhoneLibrary
                                 break;
                         }
                         //save to database
-                        string adress = intent.GetStringExtra(EventLogMessage.MessageAdress);
+                        string adress = intent.GetStringExtra(Constants.NOTIFICATION_BROADCAST_MESSAGING_ADDRESS);
                         new Java.Lang.Runnable(() => {SmsUtil.saveSms(context, textToDisplay, "1", Android.Provider.SmsMessageType.Inbox, adress, icontype); }).Run();
 
                         EventLogMessage.LogMessage(context, adress + ": " + sresult + " at " + DateTime.Now.ToString(), icontype, erroType,"outbox");
@@ -119,7 +119,7 @@ namespace PhoneLibrary
                     this.Dispose();
 
                     break;
-                case EventLogMessage.MessageConsumerIntent:
+                case Constants.NOTIFICATION_BROADCAST_MESSAGING_CONSUMER:
                     eventLogMessage.UpdateList();
                     break;
             }

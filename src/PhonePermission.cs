@@ -25,7 +25,7 @@ namespace PhoneLibrary
             }
             return false;
         }
-        public static bool checkPermission(IList<string> listPerm, Activity activity, string permission, string message, List<string> list, int code = 0)
+        public static bool checkPermission(IList<string> listPerm, Activity activity, string permission, string message = null, List<string> list = null, int code = 0)
         {
             if (listPerm != null)
             {
