@@ -23,11 +23,13 @@ check <permission> [message] [code] | checkmanual <code> | manifestperm <permiss
 savesms <address> <text> [logging] | listprovider <uri> <column> <value> | accessibility";
 
         internal static AlarmPhoneBroadCaster receiver;
+        static AppActivity app;
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
             if (receiver != null) return;
+            app = this;
             receiver = new AlarmPhoneBroadCaster(this, new Intent(this, typeof(AppActivity)),
                 new Intent(this, typeof(AppActivity)).SetAction(AlarmPhoneBroadCaster.BROADCAST_PHONE_STATE), false);
             var filter = new IntentFilter(Android.Provider.Telephony.Sms.Intents.SmsReceivedAction);
@@ -53,7 +55,7 @@ savesms <address> <text> [logging] | listprovider <uri> <column> <value> | acces
         public static bool Exec(string line)
         {
             var w = Device.Words(line);
-            var a = Device.Top;
+            var a = app;
             string arg = w.Count > 1 ? w[1] : null, arg2 = w.Count > 2 ? w[2] : null;
             switch (w[0])
             {

@@ -24,7 +24,7 @@ namespace Android.Host
             if (target == null) throw new ActivityNotFoundException("No Activity found to handle Intent { " + intent + " }");
             if (target.ActivityInfo.PackageName != PackageName)
             {
-                Print("system screen " + target.ActivityInfo.PackageName + ": " + intent + (requestCode >= 0 ? " (for result " + requestCode + ")" : ""));
+                Print("system activity " + target.ActivityInfo.PackageName + ": " + intent + (requestCode >= 0 ? " (for result " + requestCode + ")" : ""));
                 if (requestCode >= 0 && caller != null) SystemScreens.Add((caller, requestCode, intent));
                 return;
             }
@@ -72,7 +72,7 @@ namespace Android.Host
             Stack.Remove(a);
             if (Dialog?.owner == a) Dialog = null;
             a.Destroy();
-            Print("activity finished: " + a.GetType().FullName + (a.requestCode >= 0 ? " result " + a.resultCode : ""));
+            Print("activity finished: " + a.GetType().FullName + " result " + a.resultCode);
             if (a.caller != null && a.requestCode >= 0) a.caller.ActivityResult(a.requestCode, a.resultCode, a.resultData);
             if (wasTop && Top != null && !Top.resumed) { Top.Resume(); Top.resumed = true; }
         }

@@ -69,7 +69,7 @@ notify <package> <title> [action...] | tap <notification> <action>";
                             Print("Row: " + r + " " + string.Join(", ", c.GetColumnNames().Select((n, i) => n + "=" + (c.GetString(i) ?? "NULL"))));
                     }
                     break;
-                case "settings": Secure[w[3]] = w[4]; Print("secure " + w[3] + " = " + w[4]); break;
+                case "settings" when a1 == "put": Secure[w[3]] = w[4]; Print("secure " + w[3] + " = " + w[4]); break;
                 case "role":
                     string role = a2.Contains('.') ? a2 : "android.app.role." + a2;
                     SetRole(role, a1 == "add");
