@@ -84,7 +84,7 @@ namespace Android.Host
             looper.Clear(); Receivers.Clear(); Locals.Clear(); Stack.Clear(); SystemScreens.Clear(); services.Clear();
             PendingIntents.Clear(); Channels.Clear(); StatusBar.Clear(); Roles.Clear(); Secure.Clear(); calls.Clear();
             Permissions.Clear(); Providers.Observers.Clear();
-            Dialog = null; phoneState = "IDLE"; phoneNumber = null; SdkInt = 29; WifiEnabled = true;
+            Dialog = null; phoneState = "IDLE"; phoneNumber = null; SdkInt = 29; WifiEnabled = true; callCount = 0; otherNotifications = 1000;
             App = new Application();
             LoadResourceIds();
             Providers.Create();
