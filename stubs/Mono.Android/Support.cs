@@ -71,14 +71,11 @@ namespace Android.Support.V4.App
         }
         public static Bundle GetExtras(Notification notification) { return notification.Extras; }
 
-        public class Action : Java.Lang.Object
+        public class Action : Notification.Action
         {
-            public Action(int icon, string title, PendingIntent intent) { Icon = icon; Title = title; ActionIntent = intent; }
-            public int Icon { get; }
-            public string Title { get; }
-            public PendingIntent ActionIntent { get; }
+            public Action(int icon, string title, PendingIntent intent) : base(icon, title, intent) { }
 
-            public class Builder : Java.Lang.Object
+            public new class Builder : Java.Lang.Object
             {
                 readonly Action action;
                 public Builder(int icon, string title, PendingIntent intent) { action = new Action(icon, title, intent); }
@@ -95,7 +92,7 @@ namespace Android.Support.V4.App
             public Builder SetSmallIcon(int icon) { builder.SetSmallIcon(icon); return this; }
             public Builder SetContentTitle(string title) { builder.SetContentTitle(title); return this; }
             public Builder SetContentText(string text) { builder.SetContentText(text); return this; }
-            public Builder AddAction(Action action) { builder.AddAction(new Notification.Action(action.Icon, action.Title, action.ActionIntent)); return this; }
+            public Builder AddAction(Action action) { builder.AddAction(action); return this; }
             public Notification Build() { return builder.Build(); }
         }
     }
