@@ -259,7 +259,7 @@ namespace Android.Content.Res
 {
     public class TypedArray : Java.Lang.Object
     {
-        readonly string[] values;
+        string[] values;
         internal TypedArray(string[] values) { this.values = values; }
         public string GetString(int index) { return values[index]; }
         // "56.0dip" on a density 1 screen
@@ -268,7 +268,8 @@ namespace Android.Content.Res
             string v = values[index];
             return v == null ? defValue : float.Parse(v.Substring(0, v.IndexOf('d')), System.Globalization.CultureInfo.InvariantCulture);
         }
-        public void Recycle() { }
+        // back to the pool: no reads after this
+        public void Recycle() { values = null; }
     }
 
     public class Resources : Java.Lang.Object

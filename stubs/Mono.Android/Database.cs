@@ -53,7 +53,8 @@ namespace Android.Database
         public string GetString(int index) { object v = Value(index); return v == null ? null : Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture); }
         public long GetLong(int index) { object v = Value(index); return v == null ? 0 : v is string s ? (long.TryParse(s, out long l) ? l : 0) : Convert.ToInt64(v); }
         public int GetInt(int index) { return (int)GetLong(index); }
-        public void Close() { }
+        // releases the rows, as Android releases the cursor window
+        public void Close() { rows.Clear(); position = -1; }
     }
 
     public class ContentObserver : Java.Lang.Object

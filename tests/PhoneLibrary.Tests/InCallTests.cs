@@ -29,6 +29,14 @@ namespace PhoneLibrary.Tests
         }
 
         [Fact]
+        public void AcceptActsOnTheCallOfTheLatestNotification()
+        {
+            // the action's pending intent is updated with the newest call's id
+            Run("role add DIALER", "call add +4915100026 ringing", "call add +4915100027 ringing");
+            Assert.Contains("call 2 answered", Run("tap 1 Accept"));
+        }
+
+        [Fact]
         public void InCallServiceActsOnTheNextCallAndStops()
         {
             Run("role add DIALER", "am startservice -n PhoneLibrary.DefaultInCallService -a actionKillRinging");

@@ -21,6 +21,10 @@ namespace PhoneLibrary.Tests
             Assert.Equal("Admin Request " + Android.Host.Device.ResourceId("drawable", "ic_menu_received") + " " + Ok, log[0]);
             Assert.StartsWith("Unknown +4915100077 ", log[1]);
             Assert.EndsWith(NotOk, log[1]);
+
+            // a home number of the admin calls back as not mobile
+            Run("content insert content://com.android.contacts/data/phones contact_id=1 data1=+4915100011 data2=1");
+            Assert.Contains("PhoneLibrary.Admin.Call=+4915100011 PhoneLibrary.Admin.Call.Type=false", Run("sms +4915100011 hi"));
         }
 
         [Fact]
