@@ -15,6 +15,7 @@ namespace PhoneLibraryExample
             string line;
             while ((line = Console.ReadLine()) != null && line.Trim() != "exit")
                 Run(line);
+            Directory.Delete(Device.DataDir, true);
         }
 
         public static void Start(string dataDir)
