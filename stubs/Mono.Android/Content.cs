@@ -114,7 +114,6 @@ namespace Android.Content
         public bool HasExtra(string key) { return extras.map.ContainsKey(key); }
         public string GetStringExtra(string key) { return extras.Get(key) as string; }
         public int GetIntExtra(string key, int def) { return extras.Get(key) is int i ? i : def; }
-        public long GetLongExtra(string key, long def) { object v = extras.Get(key); return v is long l ? l : v is int i ? i : def; }
         public bool GetBooleanExtra(string key, bool def) { return extras.Get(key) is bool b ? b : def; }
         internal object GetExtra(string key) { return extras.Get(key); }
 

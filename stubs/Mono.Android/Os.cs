@@ -6,7 +6,7 @@ using Android.Host;
 
 namespace Android.OS
 {
-    public enum BuildVersionCodes { GingerbreadMr1 = 10, JellyBeanMr2 = 18, Kitkat = 19, M = 23, O = 26, P = 28, Q = 29 }
+    public enum BuildVersionCodes { GingerbreadMr1 = 10, JellyBeanMr2 = 18, Kitkat = 19, M = 23, O = 26, Q = 29 }
 
     public static class Build
     {
