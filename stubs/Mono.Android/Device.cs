@@ -50,7 +50,6 @@ namespace Android.Host
         static List<Type> types = new List<Type>();
         static readonly Queue<Action> looper = new Queue<Action>();
         internal static List<Registration> Receivers = new List<Registration>();
-        internal static List<object> Locals = new List<object>();
         internal static List<Activity> Stack = new List<Activity>();
         internal static AlertDialog Dialog;
         internal static List<(Activity Caller, int Code, Intent Intent)> SystemScreens = new List<(Activity, int, Intent)>();
@@ -81,7 +80,7 @@ namespace Android.Host
             if (Directory.Exists(dataDir)) Directory.Delete(dataDir, true);
             Directory.CreateDirectory(dataDir);
             DataDir = dataDir;
-            looper.Clear(); Receivers.Clear(); Locals.Clear(); Stack.Clear(); SystemScreens.Clear(); services.Clear();
+            looper.Clear(); Receivers.Clear(); Android.Support.V4.Content.LocalBroadcastManager.instance = null; Stack.Clear(); SystemScreens.Clear(); services.Clear();
             PendingIntents.Clear(); Channels.Clear(); StatusBar.Clear(); Roles.Clear(); Secure.Clear(); calls.Clear();
             Permissions.Clear(); Providers.Observers.Clear();
             Dialog = null; phoneState = "IDLE"; phoneNumber = null; SdkInt = 29; WifiEnabled = true; callCount = 0; otherNotifications = 1000;

@@ -51,7 +51,7 @@ namespace Android.Host
         {
             var t = Table(uri);
             var where = new List<string>();
-            if (t.Id != null) where.Add((t.Table == "sms" || t.Table == "calls" || t.Table == "contacts" || t.Table == "phones" ? "_id" : "thread_id") + " = " + long.Parse(t.Id));
+            if (t.Id != null) where.Add((t.Base == "sms/conversations" ? "thread_id" : "_id") + " = " + long.Parse(t.Id));
             if (!string.IsNullOrEmpty(selection)) where.Add("(" + selection + ")");
             string sql = "SELECT " + (projection == null ? "*" : string.Join(",", projection)) + " FROM " + t.Table
                 + Sql.Where(string.Join(" AND ", where)) + (sortOrder != null ? " ORDER BY " + sortOrder : "");

@@ -20,13 +20,12 @@ namespace Android.Support.V4.Content
 
     public class LocalBroadcastManager : Java.Lang.Object
     {
-        static LocalBroadcastManager instance;
+        internal static LocalBroadcastManager instance;
         readonly List<KeyValuePair<BroadcastReceiver, IntentFilter>> receivers = new List<KeyValuePair<BroadcastReceiver, IntentFilter>>();
 
         public static LocalBroadcastManager GetInstance(Context context)
         {
-            if (instance == null || !Device.Locals.Contains(instance)) Device.Locals.Add(instance = new LocalBroadcastManager());
-            return instance;
+            return instance ?? (instance = new LocalBroadcastManager());
         }
         public void RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter) { receivers.Add(new KeyValuePair<BroadcastReceiver, IntentFilter>(receiver, filter)); }
         public void UnregisterReceiver(BroadcastReceiver receiver) { receivers.RemoveAll(r => r.Key == receiver); }
